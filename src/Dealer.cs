@@ -439,11 +439,11 @@ public class Dealer : MonoBehaviour
 		int i = 0;
 		float delay = 0;
 		int j = 0;
-		foreach (Card card in Hand)
+		foreach (Card card in new List<Card>(Hand))
 		{
 			if (!card.IsHolded)
 			{
-				// Hand is indexed by i while the foreach reads the old card. j counts replacements
+				// Hand is indexed by i while the foreach reads the old card from a copy. j counts replacements
 				// so each new card's animation is staggered.
 				int cardIndex = Random.Range(0, tmpDeck.Count);
 				Hand[i] = tmpDeck[cardIndex];

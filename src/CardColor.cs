@@ -1,0 +1,8 @@
+// The suit of a card.
+public enum CardColor
+{
+	Clubs,
+	Diamonds,
+	Hearts,
+	Spades
+}
