@@ -130,9 +130,9 @@ public class Dealer : MonoBehaviour
 		{
 			Money = ZPlayerPrefs.GetInt("Credits");
 			Diamonds = ZPlayerPrefs.GetInt("Diamonds");
-			// A saved balance at or below the minimum bet reopens the refill countdown, using the
+			// A saved balance below the minimum bet reopens the refill countdown, using the
 			// "Time" saved when the deposit was lost.
-			if (Money <= MinBet)
+			if (Money < MinBet)
 			{
 				DepositLost();
 			}
@@ -156,7 +156,7 @@ public class Dealer : MonoBehaviour
 		}
 		else
 		{
-			if (Money <= MinBet)
+			if (Money < MinBet)
 			{
 				DepositLost();
 			}
@@ -426,9 +426,6 @@ public class Dealer : MonoBehaviour
 			if (!card.IsHolded)
 			{
 				card.Discard();
-				// Discarded cards go back into the draw pile, so a replacement can be the same
-				// card that was just thrown away.
-				tmpDeck.Add(card);
 			}
 		}
 		Invoke("DealNotHoldedCards", 0.3f);
@@ -703,9 +700,8 @@ public class Dealer : MonoBehaviour
 		DoubleFailDialog.SetActive(true);
 		FadedBackground.SetActive(true);
 
-		// Displayed price grows with the number of doubles already won: 0 wins shows 2, 2 wins
-		// shows 7.
-		int diamonds = 1 + DoubleTriesCount + (int)Mathf.Pow(2, DoubleTriesCount);
+		// Shows the price that BuyNewTry charges: 2 to the power of doubles already won.
+		int diamonds = (int)Mathf.Pow(2, DoubleTriesCount);
 		PriceInDiamonds.text = diamonds.ToString();
 	}
 
