@@ -398,9 +398,7 @@ namespace UnityEngine.SocialPlatforms
 
 	public enum TimeScope
 	{
-		Today,
-		Week,
-		AllTime
+		Week
 	}
 
 	public class LocalUser
