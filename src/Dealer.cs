@@ -128,7 +128,7 @@ public class Dealer : MonoBehaviour
 		IsFirstWin = !ZPlayerPrefs.HasKey("FirstWinDone");
 		if (ZPlayerPrefs.HasKey("Credits"))
 		{
-			Money = ZPlayerPrefs.GetInt("Credits");
+			Money = ZPlayerPrefs.GetFloat("Credits");
 			Diamonds = ZPlayerPrefs.GetInt("Diamonds");
 			// A saved balance below the minimum bet reopens the refill countdown, using the
 			// "Time" saved when the deposit was lost.
@@ -633,6 +633,11 @@ public class Dealer : MonoBehaviour
 		Woman.SetActive(true);
 		LostDeposit.SetActive(true);
 		FadedBackground.SetActive(true);
+		// A balance that fell below MinBet before Deal was pressed has no saved loss yet: it is lost now.
+		if (!ZPlayerPrefs.HasKey("Time"))
+		{
+			ZPlayerPrefs.SetString("Time", System.DateTime.Now.ToString());
+		}
 		string refillTime = ZPlayerPrefs.GetString("Time");
 		System.DateTime parsedTime = System.DateTime.Parse(refillTime);
 		// Measures the time since the deposit was lost. After WaitingTime (1200 s) the refill is
@@ -669,6 +674,7 @@ public class Dealer : MonoBehaviour
 		Audio.Play(WinSound);
 		// Stops every pending Invoke on this component, including the countdown.
 		CancelInvoke();
+		ZPlayerPrefs.DeleteKey("Time");
 		LostDeposit.SetActive(false);
 		FadedBackground.SetActive(false);
 		Woman.SetActive(false);
@@ -680,6 +686,7 @@ public class Dealer : MonoBehaviour
 	{
 		Audio.Play(WinSound);
 		CancelInvoke();
+		ZPlayerPrefs.DeleteKey("Time");
 		LostDeposit.SetActive(false);
 		FadedBackground.SetActive(false);
 		Woman.SetActive(false);

@@ -346,6 +346,12 @@ namespace UnityEngine
 			Save();
 		}
 
+		public static void DeleteKey(string key)
+		{
+			Prefs.Remove(key);
+			Save();
+		}
+
 		public static void DeleteAll()
 		{
 			Prefs.Clear();

@@ -50,9 +50,18 @@ public static class ZPlayerPrefs
 		return Encoding.UTF8.GetString(aes.DecryptCbc(Convert.FromBase64String(PlayerPrefs.GetString(name)), iv));
 	}
 
-	// Read as a number, so that a value saved with SetFloat comes back too.
 	public static int GetInt(string name)
 	{
-		return HasKey(name) ? (int)float.Parse(GetString(name), CultureInfo.InvariantCulture) : 0;
+		return HasKey(name) ? int.Parse(GetString(name), CultureInfo.InvariantCulture) : 0;
+	}
+
+	public static float GetFloat(string name)
+	{
+		return HasKey(name) ? float.Parse(GetString(name), CultureInfo.InvariantCulture) : 0;
+	}
+
+	public static void DeleteKey(string name)
+	{
+		PlayerPrefs.DeleteKey(name);
 	}
 }

@@ -73,7 +73,7 @@ public class TableTests
 		Assert.Equal("---", d.smartPosLabel.text);
 		Assert.True(d.TopUI.activeSelf);
 		Assert.False(d.TopUIIPad.activeSelf);
-		Assert.Equal(1000, ZPlayerPrefs.GetInt("Credits"));
+		Assert.Equal(1000, ZPlayerPrefs.GetFloat("Credits"));
 	}
 
 	[Fact]
@@ -334,14 +334,21 @@ public class TableTests
 		Scene scene = Open();
 		Dealer.Money = 0;
 		scene.Dealer.ShowMoney();
-		ZPlayerPrefs.SetString("Time", DateTime.Now.AddSeconds(-1075).ToString());
 		Dealer d = Open(restart: true).Dealer;
+		Assert.Equal("20:00", d.TimeToGift.text);
+		ZPlayerPrefs.SetString("Time", DateTime.Now.AddSeconds(-1075).ToString());
+		d = Open(restart: true).Dealer;
 		Assert.True(d.LostDeposit.activeSelf);
 		Assert.Equal("02:05", d.TimeToGift.text);
 		ZPlayerPrefs.SetString("Time", DateTime.Now.AddMinutes(-21).ToString());
 		d = Open(restart: true).Dealer;
 		Assert.False(d.LostDeposit.activeSelf);
 		Assert.Equal("$500", d.MoneyInfo.text);
+		// The next loss counts from its own time, not from the refilled one.
+		Dealer.Money = 0;
+		d.ShowMoney();
+		d = Open(restart: true).Dealer;
+		Assert.Equal("20:00", d.TimeToGift.text);
 	}
 
 	[Fact]
