@@ -321,7 +321,8 @@ public class TableTests
 		scene.Wait(10);
 		Assert.Equal("17:55", d.TimeToGift.text);
 		Press(scene, () => Engine.Pause(false));
-		Assert.Equal("20:00", d.TimeToGift.text);
+		// The saved time keeps whole seconds, and a real second may pass on the way.
+		Assert.Contains(d.TimeToGift.text, new[] { "20:00", "19:59" });
 		scene.Wait(1201);
 		Assert.False(d.LostDeposit.activeSelf);
 		Assert.Equal("$500", d.MoneyInfo.text);
@@ -339,7 +340,7 @@ public class TableTests
 		ZPlayerPrefs.SetString("Time", DateTime.Now.AddSeconds(-1075).ToString());
 		d = Open(restart: true).Dealer;
 		Assert.True(d.LostDeposit.activeSelf);
-		Assert.Equal("02:05", d.TimeToGift.text);
+		Assert.Contains(d.TimeToGift.text, new[] { "02:05", "02:04" });
 		ZPlayerPrefs.SetString("Time", DateTime.Now.AddMinutes(-21).ToString());
 		d = Open(restart: true).Dealer;
 		Assert.False(d.LostDeposit.activeSelf);
