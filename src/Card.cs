@@ -113,7 +113,7 @@ public class Card : MonoBehaviour
 		transform.position = InitPosition;
 		transform.rotation = InitRotation;
 		
-		transform.localScale = new Vector3(1,1,1);
+		transform.localScale = Vector3.one;
 		
 		var c = GetComponent<SpriteRenderer> ().color;
 		GetComponent<SpriteRenderer> ().color = new Color(c.r,c.g,c.b,1);

@@ -172,7 +172,7 @@ public class Dealer : MonoBehaviour
 	{
 		float iphone5AspectRatio = 16f / 9f;
 		float iphone5OrtographicSize = 8f;
-		float currentAspectRatio = (float)Screen.width / (float)Screen.height;
+		float currentAspectRatio = (float)Screen.width / Screen.height;
 		float coef = iphone5AspectRatio / currentAspectRatio;
 		Camera.main.orthographicSize = iphone5OrtographicSize * coef;
 
@@ -502,7 +502,7 @@ public class Dealer : MonoBehaviour
 			TopMessage.text = "Win: $" + Win.ToString("N0");
 			// Hands from Straight (4) upward also give combination - 2 diamonds: 2 for a Straight,
 			// 7 for a Royal Flush.
-			if ((int)combination > 3)
+			if (combination > Combination.Set)
 			{
 				int diamonds = (int)combination-2;
 				Diamonds += diamonds;
